@@ -5,7 +5,7 @@ using System.Diagnostics.SymbolStore;
 
 namespace Symboler 
 {
-    [ComVisible(true), InterfaceType(ComInterfaceType.InterfaceIsIUnknown),
+    [ComImport, ComVisible(true), InterfaceType(ComInterfaceType.InterfaceIsIUnknown),
      Guid("809c652e-7396-11d2-9771-00a0c9b4d50c")]
     interface IMetaDataDispenser
     {

@@ -32,7 +32,7 @@ namespace Symboler
             foreach (var t in types)
             {
                 pdbInfo.TypeDebugInfos[i] = new TypeDebugInfo();
-                ExploreType(handle, t, pdbInfo.TypeDebugInfos[i]);
+                ExploreType(handle, t, pdbInfo.TypeDebugInfos[i], pdbInfo.SourceDocuments);
                 i += 1;
             }
             
@@ -40,7 +40,7 @@ namespace Symboler
         }
 
         
-        void ExploreType(ISymbolReader rdr, Type t, TypeDebugInfo typeDebugInfo)
+        void ExploreType(ISymbolReader rdr, Type t, TypeDebugInfo typeDebugInfo, SourceDocumentInfo[] documents)
         {
             typeDebugInfo.Name = t.Name;
             typeDebugInfo.Namespace = t.Namespace;
@@ -54,17 +54,43 @@ namespace Symboler
             foreach (var m in methods)
             {
                 typeDebugInfo.MethodDebugInfos[i] = new MethodDebugInfo();
-                ExploreMethod(rdr, m, typeDebugInfo.MethodDebugInfos[i]);
+                ExploreMethod(rdr, m, typeDebugInfo.MethodDebugInfos[i], documents);
                 i += 1;
             }
         }
 
-        void ExploreMethod(ISymbolReader rdr, MethodInfo methodReflection, MethodDebugInfo methodDebugInfo)
+        void ExploreMethod(ISymbolReader rdr, MethodInfo methodReflection, MethodDebugInfo methodDebugInfo, SourceDocumentInfo[] documents)
         {
             methodDebugInfo.Token = methodReflection.MetadataToken;
             methodDebugInfo.Name = methodReflection.Name;
             var method = rdr.GetMethod(new SymbolToken(methodReflection.MetadataToken));            
             ExploreScopes(method, methodDebugInfo);
+            ExploreSequencePoints(method, methodDebugInfo, documents);
+        }
+
+        void ExploreSequencePoints(ISymbolMethod m, MethodDebugInfo methodDebugInfo, SourceDocumentInfo[] documents)
+        {
+            var count = m.SequencePointCount;
+            var offsets = new int[count];
+            var spDocuments = new ISymbolDocument[count];
+            var lines = new int[count];
+            var columns = new int[count];
+            var endLines = new int[count];
+            var endColumns = new int[count];
+            m.GetSequencePoints(offsets, spDocuments, lines, columns, endLines, endColumns);
+            methodDebugInfo.SequencePointDebugInfo = new SequencePointDebugInfo[count];
+            for (var i = 0; i < count; i++)
+            {
+                var sp = new SequencePointDebugInfo();
+                sp.ILOffset = offsets[i];
+                sp.StartLine = lines[i];
+                sp.StartColumn = columns[i];
+                sp.EndLine = endLines[i];
+                sp.EndColumn = endColumns[i];
+                // Documents are matched by URL, and each one's Index is its position in documents.
+                sp.DocumentRef = Array.FindIndex(documents, d => d.Path == spDocuments[i].URL);
+                methodDebugInfo.SequencePointDebugInfo[i] = sp;
+            }
         }
 
             void ExploreScopes(ISymbolMethod m, MethodDebugInfo methodDebugInfo)
