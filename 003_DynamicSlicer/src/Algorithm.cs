@@ -15,6 +15,14 @@ namespace DynamicSlicer
 			this._DC = dc;
 		}
 
+		/// <summary>
+		/// The slice of every executed statement, filled by Run.
+		/// </summary>
+		public Dictionary<SequencePointInstance,Slice> Slices
+		{
+			get { return this._Slices; }
+		}
+
 		public void Run()
 		{
 			List<SequencePointInstance> events = this._DC.SequencePointInstances;
