@@ -44,6 +44,17 @@ namespace FunctionTest
         }
 
         [TestMethod]
+        public void ExploreSkipsMethodsWithNoBody()
+        {
+            // Symboler.dll holds interfaces and an extern method, none of which has a symbol entry.
+            PDBInfo info = new PDBExplorer().Explore(typeof(PDBExplorer).Assembly.Location);
+
+            MethodDebugInfo openScope = info.TypeDebugInfos.Single(t => t.Name == "IMetaDataDispenser").MethodDebugInfos.Single(m => m.Name == "OpenScope");
+            Assert.IsNull(openScope.SequencePointDebugInfo);
+            Assert.IsTrue(info.TypeDebugInfos.Single(t => t.Name == "PDBExplorer").MethodDebugInfos.Single(m => m.Name == "Explore").SequencePointDebugInfo.Length > 0);
+        }
+
+        [TestMethod]
         public void ExploreMissingFileThrows()
         {
             // The metadata dispenser's OpenScope fails, and its HRESULT comes back as the exception.

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Diagnostics.SymbolStore;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.IO;
 using Documents.PDBDocuments;
 using System.Security;
@@ -63,7 +64,17 @@ namespace Symboler
         {
             methodDebugInfo.Token = methodReflection.MetadataToken;
             methodDebugInfo.Name = methodReflection.Name;
-            var method = rdr.GetMethod(new SymbolToken(methodReflection.MetadataToken));            
+            ISymbolMethod method;
+            try
+            {
+                method = rdr.GetMethod(new SymbolToken(methodReflection.MetadataToken));
+            }
+            catch (COMException)
+            {
+                // A method with no body (abstract, interface or extern) has no symbol entry, and
+                // the reader fails for it, so only its token and name are recorded.
+                return;
+            }
             ExploreScopes(method, methodDebugInfo);
             ExploreSequencePoints(method, methodDebugInfo, documents);
         }

@@ -3,6 +3,7 @@
 // documents, a method by token, its scopes with their locals, and its sequence points. Members
 // that nothing calls throw NotSupportedException.
 using System.Collections.Generic;
+using System.Runtime.InteropServices;
 using Mono.Cecil;
 using Mono.Cecil.Cil;
 
@@ -54,9 +55,15 @@ namespace System.Diagnostics.SymbolStore
             return new List<ISymbolDocument>(_Documents.Values).ToArray();
         }
 
+        /// <summary>
+        /// A method with no body has no symbol entry, and the reader fails with E_FAIL for it.
+        /// </summary>
         public ISymbolMethod GetMethod(SymbolToken method)
         {
-            return new SymMethod(this, (MethodDefinition)_Module.LookupToken(method.GetToken()));
+            MethodDefinition definition = (MethodDefinition)_Module.LookupToken(method.GetToken());
+            if (!definition.HasBody)
+                throw new COMException("No symbol entry for the method.", unchecked((int)0x80004005));
+            return new SymMethod(this, definition);
         }
 
         public SymbolToken UserEntryPoint { get { throw new NotSupportedException(); } }
