@@ -94,7 +94,7 @@ namespace System.Diagnostics.SymbolStore
         {
             get
             {
-                int codeSize = _Method.HasBody ? _Method.Body.CodeSize : 0;
+                int codeSize = _Method.Body.CodeSize;
                 ScopeDebugInformation scope = _Method.DebugInformation.Scope;
                 if (scope == null)
                     return new SymScope(0, codeSize, new ISymbolVariable[0], new ISymbolScope[0]);
