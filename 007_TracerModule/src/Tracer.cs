@@ -47,7 +47,7 @@ namespace TracerModule
                 {
                     // Each line starts with the managed thread id, then 'T' and the source range.
                     // For example, thread 3 running 12:5-12:20 writes "3T12:5-12:20".
-                    sw.WriteLine("{4}T{0}:{1}-{2}:{3}", (Object)startLine, startColumn, endLine, endColumn, Thread.CurrentThread.ManagedThreadId);
+                    sw.WriteLine("{4}T{0}:{1}-{2}:{3}", startLine, startColumn, endLine, endColumn, Thread.CurrentThread.ManagedThreadId);
                 }
             }
             catch
@@ -66,7 +66,7 @@ namespace TracerModule
                       c  = 'L';
                     // The function id follows 'T' with no separator, so "4T7E10:1-15:2" can only
                     // be split because 'E' or 'L' ends the id.
-                    sw.WriteLine("{6}T{5}{4}{0}:{1}-{2}:{3}",(Object)startLine, startColumn, endLine, endColumn, c,functionID,Thread.CurrentThread.ManagedThreadId);
+                    sw.WriteLine("{6}T{5}{4}{0}:{1}-{2}:{3}",startLine, startColumn, endLine, endColumn, c,functionID,Thread.CurrentThread.ManagedThreadId);
                 }
             }
             catch
@@ -85,19 +85,19 @@ namespace TracerModule
                             // ToString runs user code; it may re-enter the tracer on this thread,
                             // which the reentrant monitor allows, and if it throws, the line is
                             // dropped.
-                            sw.WriteLine("{3}LUV{0}:{1}:{2}", (Object)index, v_type, var.ToString(), Thread.CurrentThread.ManagedThreadId);
+                            sw.WriteLine("{3}LUV{0}:{1}:{2}", index, v_type, var.ToString(), Thread.CurrentThread.ManagedThreadId);
                         }
                         else {
                             // The identity hash sits before 'R' and ignores any GetHashCode
                             // override, so the same object can be matched across lines. For
                             // example: "5LU123R2:System.String:abc".
-                            sw.WriteLine("{4}LU{2}R{0}:{1}:{3}", (Object)index, v_type, RuntimeHelpers.GetHashCode(var), var.ToString(), Thread.CurrentThread.ManagedThreadId);
+                            sw.WriteLine("{4}LU{2}R{0}:{1}:{3}", index, v_type, RuntimeHelpers.GetHashCode(var), var.ToString(), Thread.CurrentThread.ManagedThreadId);
                         }
                     }
                     else {
                         // A null value has no type or hash, so only the index is written, followed
                         // by NULL.
-                        sw.WriteLine("{1}LU{0}NULL", (Object)index, Thread.CurrentThread.ManagedThreadId);
+                        sw.WriteLine("{1}LU{0}NULL", index, Thread.CurrentThread.ManagedThreadId);
                     }
                 }
             }
@@ -112,12 +112,12 @@ namespace TracerModule
                     if (var != null) {
                         Type v_type = var.GetType();
                         if ( true == v_type.IsValueType ) {
-                            sw.WriteLine("{3}LDV{0}:{1}:{2}", (Object)index, v_type, var.ToString(), Thread.CurrentThread.ManagedThreadId);
+                            sw.WriteLine("{3}LDV{0}:{1}:{2}", index, v_type, var.ToString(), Thread.CurrentThread.ManagedThreadId);
                         } else {
-                            sw.WriteLine("{4}LD{2}R{0}:{1}:{3}", (Object)index, v_type, RuntimeHelpers.GetHashCode(var), var.ToString(), Thread.CurrentThread.ManagedThreadId);
+                            sw.WriteLine("{4}LD{2}R{0}:{1}:{3}", index, v_type, RuntimeHelpers.GetHashCode(var), var.ToString(), Thread.CurrentThread.ManagedThreadId);
                         }
                     } else {
-                        sw.WriteLine("{1}LD{0}NULL", (Object)index, Thread.CurrentThread.ManagedThreadId);
+                        sw.WriteLine("{1}LD{0}NULL", index, Thread.CurrentThread.ManagedThreadId);
                     }
                 }
             }
@@ -132,14 +132,14 @@ namespace TracerModule
                     if (var != null) {
                         Type v_type = var.GetType();
                         if ( true == v_type.IsValueType ) {
-                            sw.WriteLine("{3}PUV{0}:{1}:{2}", (Object)index, v_type, var.ToString(), Thread.CurrentThread.ManagedThreadId);
+                            sw.WriteLine("{3}PUV{0}:{1}:{2}", index, v_type, var.ToString(), Thread.CurrentThread.ManagedThreadId);
                         }
                         else {
-                            sw.WriteLine("{4}PU{2}R{0}:{1}:{3}", (Object)index, v_type, RuntimeHelpers.GetHashCode(@var), var.ToString(), Thread.CurrentThread.ManagedThreadId);
+                            sw.WriteLine("{4}PU{2}R{0}:{1}:{3}", index, v_type, RuntimeHelpers.GetHashCode(var), var.ToString(), Thread.CurrentThread.ManagedThreadId);
                         }
                     }
                     else {
-                        sw.WriteLine("{1}PU{0}NULL", (Object)index, Thread.CurrentThread.ManagedThreadId);
+                        sw.WriteLine("{1}PU{0}NULL", index, Thread.CurrentThread.ManagedThreadId);
                     }
                 }
             }
@@ -154,14 +154,14 @@ namespace TracerModule
                     if (var != null) {
                         Type v_type = var.GetType();
                         if ( true == v_type.IsValueType ) {
-                            sw.WriteLine("{3}PDV{0}:{1}:{2}", (Object)index, v_type, var.ToString(), Thread.CurrentThread.ManagedThreadId);
+                            sw.WriteLine("{3}PDV{0}:{1}:{2}", index, v_type, var.ToString(), Thread.CurrentThread.ManagedThreadId);
                         }
                         else {
-                            sw.WriteLine("{4}PD{2}R{0}:{1}:{3}", (Object)index, v_type, RuntimeHelpers.GetHashCode(var), var.ToString(), Thread.CurrentThread.ManagedThreadId);
+                            sw.WriteLine("{4}PD{2}R{0}:{1}:{3}", index, v_type, RuntimeHelpers.GetHashCode(var), var.ToString(), Thread.CurrentThread.ManagedThreadId);
                         }
                     }
                     else {
-                        sw.WriteLine("{1}PD{0}NULL", (Object)index, Thread.CurrentThread.ManagedThreadId);
+                        sw.WriteLine("{1}PD{0}NULL", index, Thread.CurrentThread.ManagedThreadId);
                     }
                 }
             }
@@ -179,14 +179,14 @@ namespace TracerModule
                     if (var != null) {
                         Type v_type = var.GetType();
                         if ( true == v_type.IsValueType) {
-                            sw.WriteLine("{3}FUV{0}:{1}:{2}", (Object)token, v_type, var.ToString(), Thread.CurrentThread.ManagedThreadId);
+                            sw.WriteLine("{3}FUV{0}:{1}:{2}", token, v_type, var.ToString(), Thread.CurrentThread.ManagedThreadId);
                         }
                         else {
-                            sw.WriteLine("{4}FU{2}R{0}:{1}:{3}", (Object)token, v_type, RuntimeHelpers.GetHashCode(var), var.ToString(), Thread.CurrentThread.ManagedThreadId);
+                            sw.WriteLine("{4}FU{2}R{0}:{1}:{3}", token, v_type, RuntimeHelpers.GetHashCode(var), var.ToString(), Thread.CurrentThread.ManagedThreadId);
                         }
                     }
                     else {
-                        sw.WriteLine("{1}FU{0}NULL", (Object)token, Thread.CurrentThread.ManagedThreadId);
+                        sw.WriteLine("{1}FU{0}NULL", token, Thread.CurrentThread.ManagedThreadId);
                     }
                 }
             }
@@ -201,14 +201,14 @@ namespace TracerModule
                     if (var != null) {
                         Type v_type = var.GetType();
                         if ( true == v_type.IsValueType ) {
-                            sw.WriteLine("{3}FDV{0}:{1}:{2}", (Object)token, v_type, var.ToString(), Thread.CurrentThread.ManagedThreadId);
+                            sw.WriteLine("{3}FDV{0}:{1}:{2}", token, v_type, var.ToString(), Thread.CurrentThread.ManagedThreadId);
                         }
                         else {
-                            sw.WriteLine("{4}FD{2}R{0}:{1}:{3}", (Object)token, v_type, RuntimeHelpers.GetHashCode(var), var.ToString(), Thread.CurrentThread.ManagedThreadId);
+                            sw.WriteLine("{4}FD{2}R{0}:{1}:{3}", token, v_type, RuntimeHelpers.GetHashCode(var), var.ToString(), Thread.CurrentThread.ManagedThreadId);
                         }
                     }
                     else {
-                        sw.WriteLine("{1}FD{0}NULL", (Object)token, Thread.CurrentThread.ManagedThreadId);
+                        sw.WriteLine("{1}FD{0}NULL", token, Thread.CurrentThread.ManagedThreadId);
                     }
                 }
             }
