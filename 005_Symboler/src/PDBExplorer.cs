@@ -150,11 +150,11 @@ namespace Symboler
             var  docIndex = 0;
             foreach (var d in documents)
             {
-                var sdoDebugInfo = new SourceDocumentInfo();                
+                var documentInfo = new SourceDocumentInfo();
                 // Index always equals the document's position in SourceDocuments.
-                sdoDebugInfo.Index = docIndex;
-                sdoDebugInfo.Path = d.URL;
-                pdbInfo.SourceDocuments[docIndex] = sdoDebugInfo;
+                documentInfo.Index = docIndex;
+                documentInfo.Path = d.URL;
+                pdbInfo.SourceDocuments[docIndex] = documentInfo;
                 docIndex += 1;
             }
         }

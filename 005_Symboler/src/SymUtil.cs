@@ -47,7 +47,7 @@ namespace Symboler
                 // whether GetReader returns or throws, so nothing leaks on failure.
                 unk = Marshal.GetComInterfaceForObject(importObj, typeof(IMetadataImport));
 
-                return (ISymbolReader) binder.GetReader(unk, pathModule, searchPath);
+                return binder.GetReader(unk, pathModule, searchPath);
             }
             finally
             {
