@@ -12,13 +12,13 @@ namespace MainNameSpace
         /// Prints the identity hash beside the virtual GetHashCode, so for a string the two lines
         /// differ while for a plain object they match.
         /// </summary>
-        static void XXX(object o)
+        static void PrintHashCodes(object o)
         {
             Console.WriteLine(RuntimeHelpers.GetHashCode(o));
             Console.WriteLine(o.GetHashCode());
         }
 
-        static void XXXX(object o)
+        static void ComputeIdentityHash(object o)
         {
             RuntimeHelpers.GetHashCode(o);
         }
@@ -45,7 +45,7 @@ namespace MainNameSpace
 
             var now = DateTime.Now;
             int count = 10000;
-            int summary = 0;
+            int value = 0;
             var sum = 0;
             string str = new string('a', 1);
             var str2 = str;
@@ -56,8 +56,8 @@ namespace MainNameSpace
             Console.WriteLine(RuntimeHelpers.GetHashCode(str2));
             Console.WriteLine(str.GetHashCode());
             Console.WriteLine(str2.GetHashCode());
-            XXX(str);
-            XXX(str2);
+            PrintHashCodes(str);
+            PrintHashCodes(str2);
             var obj = new object();
             object obj2 = str;
 
@@ -67,18 +67,18 @@ namespace MainNameSpace
             Console.WriteLine(obj.GetHashCode());
             Console.WriteLine(RuntimeHelpers.GetHashCode(obj2));
             Console.WriteLine(obj2.GetHashCode());
-            while (summary < count)
+            while (value < count)
             {
                 try
                 {
                     // Any exception from Add is swallowed, so a failing step leaves sum as it was
                     // while the loop still runs all 10000 passes.
-                    OtherModule.Functions.Add(ref sum, summary);
+                    OtherModule.Functions.Add(ref sum, value);
                 }
                 catch
                 {
                 }
-                summary++;
+                value++;
             }
 
 
@@ -94,7 +94,7 @@ namespace MainNameSpace
             }
             // Elapsed time comes from DateTime.Now, so it measures wall-clock time and includes
             // the console output above.
-            Console.WriteLine($"sum: {sum} time: {(DateTime.Now - now).ToString()}");
+            Console.WriteLine($"sum: {sum} time: {DateTime.Now - now}");
         }
     }
 
