@@ -29,7 +29,7 @@ namespace FunctionTest
         }
 
         [TestMethod]
-        public void TestMethod1()
+        public void SliceOfLastAppendInLocalVars()
         {
             // Both recorded files come from the same run of VariableAcc.LocalVars.
             DataContainer dataContainer = Accessor.LoadData(RecordedRun("functions.txt"), RecordedRun("trcFile.txt"));
