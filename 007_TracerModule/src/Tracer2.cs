@@ -19,7 +19,7 @@ namespace TracerModule
                 // Passing false truncates any existing trace file. The relative path resolves
                 // against the working directory when the class is first used.
                 sw = new StreamWriter(traceFile, false, Encoding.UTF8);
-                // Setup a listerner hook onto the process exit to flush the file buffer when we quit
+                // Set up a listener on the process exit to flush the file buffer when we quit
                 AppDomain.CurrentDomain.ProcessExit += CurrentDomain_ProcessExit;
             }
             catch
